@@ -156,7 +156,7 @@ namespace WpfExpander
 
                     if (cmdLine[commandLineIdx] == "-in_place")
                     {
-                        if (cmdLine.Length > 1)
+                        if (cmdLine.Length > commandLineIdx + 1)
                             ExpandIntoSameFolder(cmdLine[commandLineIdx + 1]);
                     }
                     else

@@ -108,7 +108,7 @@ namespace WpfExpander
             }
 
             // Create a bitmap source from the icon
-            System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(
+            icon_image.Source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(
                           SystemIcon.Handle,
                           Int32Rect.Empty,
                           System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
