@@ -31,7 +31,7 @@ namespace SolviTra
                 typeof(ButtonCanvas), //TLP:IGNORE
                 new UIPropertyMetadata(null)); //TLP:IGNORE
             ContentDisabledProperty = DependencyProperty.RegisterAttached("ContentDisabled", typeof(FrameworkElement), typeof(ButtonCanvas), new UIPropertyMetadata(null));
-            CanvasWidthProperty = DependencyProperty.RegisterAttached("CanvasWidth", typeof(double), typeof(ButtonCanvas), new UIPropertyMetadata(null));
+            CanvasWidthProperty = DependencyProperty.RegisterAttached("CanvasWidth", typeof(double), typeof(ButtonCanvas), new UIPropertyMetadata(0.0));
 
         }
         /// <summary>
