@@ -158,9 +158,6 @@ namespace WpfExpander
 
                     if (File.Exists(filepaths[0]))
                     {
-                        // There is no break here, so a .kraken file goes on to the checks below.
-                        // anim_already is already true by then, so the error storyboard does not
-                        // start.
                         if (filepaths[0].ToLower().EndsWith(".kraken"))
                         {
                             if (!anim_already)
@@ -173,7 +170,7 @@ namespace WpfExpander
 
                             e.Effects = DragDropEffects.All;
                             e.Handled = true;
-
+                            break;
                         }
                         // This list has to match the filter in ClickChooseFile. Otherwise a file
                         // could be browsed to but not dropped, or dropped but not browsed to.
@@ -236,9 +233,10 @@ namespace WpfExpander
             }
             if (filepaths.Length > 0)
             {
-                // Only the highlight reacts to a .kraken file. Dropping it does nothing.
+                // A .kraken file shows a new ee window and is not expanded.
                 if (filepaths[0].ToLower().EndsWith(".kraken"))
                 {
+                    new ee().Show();
                     return;
                 }
 
