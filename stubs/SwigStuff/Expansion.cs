@@ -29,7 +29,7 @@ internal class Expansion
     private List<IArchiveEntry> m_entries;
     private string m_password;
     private int m_attempt;
-    private long m_total, m_done, m_lastPercent;
+    private long m_total, m_done;
 
     internal Expansion(IntPtr[] callbacks)
     {
@@ -217,7 +217,7 @@ internal class Expansion
             {
                 byte[] buffer = new byte[81920];
                 int read;
-                m_lastPercent = -1;
+                long lastPercent = -1;
                 do
                 {
                     if (swigStuff.s_abort)
@@ -226,9 +226,9 @@ internal class Expansion
                     output.Write(buffer, 0, read);
                     m_done += read;
                     long percent = m_total > 0 ? m_done * 100 / m_total : 100;
-                    if (percent != m_lastPercent)
+                    if (percent != lastPercent)
                         Call(eProgress, typeof(ProgressCallback), entry.Key, percent.ToString());
-                    m_lastPercent = percent;
+                    lastPercent = percent;
                 } while (read > 0);
             }
         }
