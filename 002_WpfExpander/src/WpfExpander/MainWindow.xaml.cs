@@ -50,7 +50,7 @@ namespace WpfExpander
 
         bool DoVersionCheck(String productcode, String lang, String os, ref String version, ref String dl_url, String myVersion)
         {
-            String site_version_check = String.Format("http://www.updates.example/cgi-bin/cscgi.pl?f=vchk&p={0}&l={1}&o={2}&v={3}",
+            String site_version_check = String.Format("https://www.updates.example/cgi-bin/cscgi.pl?f=vchk&p={0}&l={1}&o={2}&v={3}",
                     productcode, lang, os, myVersion);
 
             WebRequest request = WebRequest.Create(site_version_check);
@@ -67,11 +67,12 @@ namespace WpfExpander
             // Open the stream using a StreamReader for easy access.
             StreamReader reader = new StreamReader(dataStream);
             String dat = reader.ReadToEnd();
+            response.Close();
             if (dat == null)
                 return false;
             dat = dat.ToLower();
             int l = dat.IndexOf("<p>", 0);
-            int h = dat.IndexOf("</p>", l + 3);
+            int h = l == -1 ? -1 : dat.IndexOf("</p>", l + 3);
             if (l == -1 || h == -1)
                 return false;
             version = dat.Substring(l + 3, h - l - 3);
@@ -101,7 +102,9 @@ namespace WpfExpander
 
             if (latest_version == null)
                 return false;
-            Version online_version = Version.Parse(latest_version);
+            Version online_version;
+            if (!Version.TryParse(latest_version, out online_version))
+                return false;
             if (online_version > ver_from_version_file)
             {
                 updates_control.m_downloadurl = dl_url;
@@ -111,6 +114,7 @@ namespace WpfExpander
         }
 
         private List<Object> managed_objects = new List<Object>();
+        private IntPtr m_callbackTable;
 
         public MainWindow()
         {
@@ -137,7 +141,7 @@ namespace WpfExpander
                     if (unix)
                         toMatchAgainst[1] = @"\\" + toMatchAgainst[1];
 
-                    if (cmdLine[0] == toMatchAgainst[1])
+                    if (String.Equals(Path.GetFullPath(cmdLine[0]), toMatchAgainst[1], StringComparison.OrdinalIgnoreCase))
                     {
                         if (cmdLine.Length > 1)
                             commandLineIdx = 1;
@@ -728,7 +732,7 @@ namespace WpfExpander
 
             IntPtr[] callbackSet = new IntPtr[] { conflictCB, errorDetailsCB, progressCB, pswdCB, findFileCB, warnUnsupportedCB, alertCB, alertCB2 };
             int sizeOfPointer = Marshal.SizeOf(callbackSet[0]) * callbackSet.Length;
-            IntPtr ptrForCallbacks = Marshal.AllocHGlobal(sizeOfPointer);
+            IntPtr ptrForCallbacks = m_callbackTable = Marshal.AllocHGlobal(sizeOfPointer);
             Marshal.Copy(callbackSet, 0, ptrForCallbacks, callbackSet.Length);
             managed_objects.Add(conflictCallback);
             managed_objects.Add(errorDetailsCallback);
@@ -833,6 +837,7 @@ namespace WpfExpander
             }
 
             managed_objects.Clear();
+            Marshal.FreeHGlobal(m_callbackTable);
 
             delDecompDone cb = new delDecompDone(DecompDone);
             if (System.Windows.Application.Current != null)
