@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
 
-using WpfExpander;
-
 namespace WpfExpander
 {
 	public class FileAssociation

@@ -30,7 +30,7 @@ namespace WpfExpander
                     return "";
                 str = (string)Application.Current.FindResource(key);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
             return str;
@@ -59,7 +59,7 @@ namespace WpfExpander
             {
                 response = request.GetResponse();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return false;
             }
@@ -812,7 +812,7 @@ namespace WpfExpander
                         {
                             File.Delete(expParam.m_file);
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
                             MessageBox.Show(String.Format(GetStr("delete_error"), expParam.m_file));
                         }
@@ -827,7 +827,7 @@ namespace WpfExpander
                 else
                     m_decompErr = true;
             }
-            catch (System.Threading.ThreadAbortException thrAbEx)
+            catch (System.Threading.ThreadAbortException)
             {
             }
             catch (Exception ex)
@@ -902,7 +902,6 @@ namespace WpfExpander
 
         public static String GetOSVersion()
         {
-            PlatformID os = Environment.OSVersion.Platform;
             Int32 dwVersion = Environment.OSVersion.Version.Major;
             switch (dwVersion)
             {
