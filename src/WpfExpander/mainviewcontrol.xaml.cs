@@ -128,14 +128,14 @@ namespace WpfExpander
             string platform = Environment.Is64BitOperatingSystem?"EXW64":"EXW";
 
             // Open browser
-            string suffix = string.Format("http://help.example/cgi-bin/cscgi.pl?" +
-                                          "f=iShelp&p={0}&l={1}&o={2}",
-                                          platform,
-                                          "EN",
-                                          os);
+            string url = string.Format("http://help.example/cgi-bin/cscgi.pl?" +
+                                       "f=iShelp&p={0}&l={1}&o={2}",
+                                       platform,
+                                       "EN",
+                                       os);
 
             // A URL passed to Process.Start is opened by the shell in the default browser.
-            Process.Start(suffix);
+            Process.Start(url);
 
         }
         /// <summary>
