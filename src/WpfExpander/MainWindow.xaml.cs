@@ -864,8 +864,7 @@ namespace WpfExpander
         {
             try
             {
-                SWIGTYPE_p_unsigned_char fnm = Utils.ToUtf8(m_archive_name);
-                new Utf8Str(fnm);
+                new Utf8Str(Utils.ToUtf8(m_archive_name));
                 new Utf8Str(Utils.ToUtf8(dest));
                 m_apply_to_all_conflicts = false;
                 m_ExpandThread = ThreadedExpand(m_archive_name, dest);
@@ -877,13 +876,11 @@ namespace WpfExpander
             {
                 if (ex.InnerException == null)
                 {
-                    String exStr = ex.ToString();
-                    MessageBox.Show("exception: " + exStr);
+                    MessageBox.Show("exception: " + ex.ToString());
                 }
                 else
                 {
-                    String exStr = ex.InnerException.ToString();
-                    MessageBox.Show("exception: " + exStr);
+                    MessageBox.Show("exception: " + ex.InnerException.ToString());
                 }
             }
         }

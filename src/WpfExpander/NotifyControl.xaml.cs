@@ -66,11 +66,9 @@ namespace WpfExpander
                         Application.Current.FindResource("error_description_" + code)
                         as string;
 
-                    string desc = String.Format(
+                    return String.Format(
                         format_string,
                         m_filename);
-                                        
-                    return desc;
                 }
                 return Application.Current.FindResource("error_description_" + code)
                     as string;
